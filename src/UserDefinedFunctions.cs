@@ -1,0 +1,90 @@
+using Microsoft.SqlServer.Server;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.SqlTypes;
+using System.Text;
+using System.Linq;
+
+public class UserDefinedFunctions
+{
+    /// <summary>
+    /// Table-valued function. SQL Server calls FillAddresses once per element of the returned
+    /// sequence to build each Address row.
+    /// </summary>
+    [SqlFunction(FillRowMethodName = "FillAddresses", TableDefinition = "Address NVARCHAR(MAX)")]
+    public static IEnumerable SplitAddresses(string addresses, string separators)
+    {
+        var listSeparators = new List<char>();
+        var addressList = new ArrayList();
+        var inBrackets = false;
+        var sb = new StringBuilder();
+
+        string trimmed = null;
+
+        foreach (var sep in separators)
+        {
+            listSeparators.Add(sep);
+        }
+
+        if (!listSeparators.Contains(addresses.Substring(addresses.Length - 1).ToCharArray()[0]))
+            addresses = addresses + separators.Substring(0, 1);
+
+        foreach (var ch in addresses)
+        {
+            switch (ch)
+            {
+                case '"':
+                case '\'':
+                case '<':
+                case '>':
+                case '(':
+                case ')':
+                    // Each of these characters flips a single flag, so opening and closing marks
+                    // are not told apart, and an apostrophe also flips it.
+                    inBrackets = !inBrackets;
+                    sb.Append(ch);
+                    break;
+
+                default:
+                    if (listSeparators.Contains(ch) && !inBrackets)
+                    {
+                        trimmed = sb.ToString().Trim();
+                        if (!string.IsNullOrWhiteSpace(trimmed)) addressList.Add(new AddressProperties(trimmed));
+                        sb = new StringBuilder();
+                    }
+                    else
+                    {
+                        sb.Append(ch);
+                    }
+                    break;
+            }
+        }
+
+        // Catches any text left after the final separator.
+        trimmed = sb.ToString().Trim();
+        if (!string.IsNullOrWhiteSpace(trimmed))
+            addressList.Add(new AddressProperties(trimmed));
+
+        return addressList.ToArray();
+    }
+
+    private class AddressProperties
+    {
+        public SqlString Address;
+
+        public AddressProperties(SqlString address)
+        {
+            Address = address;
+        }
+    }
+
+    /// <summary>
+    /// Fill-row method: unpacks one element produced by SplitAddresses into the Address column.
+    /// </summary>
+    public static void FillAddresses(object objAddressProperties, out SqlString address)
+    {
+        var addressProperties = (AddressProperties)objAddressProperties;
+
+        address = addressProperties.Address;
+    }
+}
