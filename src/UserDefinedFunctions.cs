@@ -16,7 +16,8 @@ public class UserDefinedFunctions
     {
         var listSeparators = new List<char>();
         var addressList = new ArrayList();
-        var inBrackets = false;
+        var inQuotes = false;
+        var openBrackets = 0;
         var sb = new StringBuilder();
 
         string trimmed = null;
@@ -34,19 +35,22 @@ public class UserDefinedFunctions
             switch (ch)
             {
                 case '"':
-                case '\'':
+                    // A double quote opens or closes a quoted name.
+                    inQuotes = !inQuotes;
+                    sb.Append(ch);
+                    break;
+
                 case '<':
                 case '>':
                 case '(':
                 case ')':
-                    // Each of these characters flips a single flag, so opening and closing marks
-                    // are not told apart, and an apostrophe also flips it.
-                    inBrackets = !inBrackets;
+                    // '<' and '(' open a bracket, '>' and ')' close one, inside quotes too.
+                    openBrackets += ch == '<' || ch == '(' ? 1 : -1;
                     sb.Append(ch);
                     break;
 
                 default:
-                    if (listSeparators.Contains(ch) && !inBrackets)
+                    if (listSeparators.Contains(ch) && !inQuotes && openBrackets == 0)
                     {
                         trimmed = sb.ToString().Trim();
                         if (!string.IsNullOrWhiteSpace(trimmed)) addressList.Add(new AddressProperties(trimmed));

@@ -37,6 +37,8 @@ public class SplitAddressesTests
     [InlineData("a@x.com; ;, b@y.com", "a@x.com|b@y.com")]                        // empty and blank pieces give no row
     [InlineData("a@x.com; b@y.com;", "a@x.com|b@y.com")]                          // input already ends with a separator
     [InlineData("Doe <jd,x@x.com> (Sales; EMEA), b@y.com", "Doe <jd,x@x.com> (Sales; EMEA)|b@y.com")] // separators inside brackets
+    [InlineData("O'Brien <ob@x.com>; b@y.com", "O'Brien <ob@x.com>|b@y.com")]     // an apostrophe is an ordinary character
+    [InlineData("\"Doe (Sales, EMEA)\" <jd@x.com>, b@y.com", "\"Doe (Sales, EMEA)\" <jd@x.com>|b@y.com")] // bracket inside quotes
     public void TableValuedFunctionSplitsOnlyOutsideQuotesAndBrackets(string addresses, string expected)
     {
         Assert.Equal(expected.Split('|'), Rows(addresses, ";,"));
