@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
-using System.Linq;
 using System.Reflection;
 using CLR_EmailParser;
 using Microsoft.SqlServer.Server;
