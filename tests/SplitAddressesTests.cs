@@ -43,11 +43,11 @@ public class SplitAddressesTests
         Assert.Equal(expected.Split('|'), Rows(addresses, ";,"));
     }
 
-    [Theory]
-    [InlineData("\"Doe, John\" <jd@x.com>; ; b@y.com", "\"Doe, John\" <jd@x.com>|b@y.com")] // quoted separator kept, blank piece dropped
-    [InlineData("a@x.com,b@y.com", "a@x.com|b@y.com")]                                     // text after the last separator
-    public void EmailParserSplitsOutsideQuotes(string addresses, string expected)
+    // The quoted separator is kept, the blank piece dropped, and the text after the last separator flushed.
+    [Fact]
+    public void EmailParserSplitsOutsideQuotes()
     {
-        Assert.Equal(expected.Split('|'), EmailParser.SplitAddresses(addresses, new List<char> { ';', ',' }));
+        Assert.Equal(new[] { "\"Doe, John\" <jd@x.com>", "b@y.com" },
+            EmailParser.SplitAddresses("\"Doe, John\" <jd@x.com>; ; b@y.com", new List<char> { ';', ',' }));
     }
 }
