@@ -27,6 +27,10 @@ public class UserDefinedFunctions
             listSeparators.Add(sep);
         }
 
+        // An empty list or SQL NULL gives no row.
+        if (string.IsNullOrEmpty(addresses))
+            return addressList.ToArray();
+
         if (!listSeparators.Contains(addresses.Substring(addresses.Length - 1).ToCharArray()[0]))
             addresses = addresses + separators.Substring(0, 1);
 

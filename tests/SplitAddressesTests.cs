@@ -29,6 +29,8 @@ public class SplitAddressesTests
     {
         Assert.Equal(new[] { "\"Doe, John\" <jd@x.com>", "b@y.com", "c@z.com" },
             Rows("\"Doe, John\" <jd@x.com>; b@y.com;; c@z.com", ";,"));
+        Assert.Empty(Rows("", ";,"));   // an empty list or SQL NULL gives no row
+        Assert.Empty(Rows(null, ";,"));
     }
 
     [Theory]
