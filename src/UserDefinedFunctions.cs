@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Text;
-using System.Linq;
 
 public class UserDefinedFunctions
 {
