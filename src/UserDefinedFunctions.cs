@@ -30,7 +30,7 @@ public class UserDefinedFunctions
         if (string.IsNullOrEmpty(addresses))
             return addressList.ToArray();
 
-        if (!listSeparators.Contains(addresses.Substring(addresses.Length - 1).ToCharArray()[0]))
+        if (!listSeparators.Contains(addresses[addresses.Length - 1]))
             addresses = addresses + separators.Substring(0, 1);
 
         foreach (var ch in addresses)
